@@ -144,7 +144,7 @@ namespace _365_TO_PST
       uint nFirst = (uint) *(int*) ((nint) p + 4);
       if (nFirst == 0U)
         return;
-      Module1.delete(nFirst, 24U);
+      Module1.delete((void*) nFirst, 24U);
     }
 
     internal static unsafe void FreeVectorAlloc(std._Vector_alloc* p) => Module1.FreeVectorStorage((std._Vector_val*) p);
@@ -574,7 +574,7 @@ namespace _365_TO_PST
       uint nFirst = (uint) *(int*) ((nint) p + 4);
       if (nFirst == 0U)
         return;
-      Module1.delete(nFirst, 24U);
+      Module1.delete((void*) nFirst, 24U);
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
