@@ -287,10 +287,10 @@ namespace _365_TO_PST
 
     internal static unsafe int WelcomeScreenPreTranslateMessage(CDlgPstTo365WelcomeScreen* p, tagMSG* pMsg)
     {
-      // The check reads wParam of every message, not just key messages. A value of 13 (Return) or
-      // 27 (Escape) is swallowed so the dialog does not close. All other messages go to the base
-      // handler.
-      uint nKey = (uint) *(int*) ((nint) pMsg + 8);
+      // Only a key-down (256) of Return (13) or Escape (27) is swallowed, so the dialog does not
+      // close. Any other message, such as a click or timer whose wParam is 13 or 27, goes to the
+      // base handler.
+      uint nKey = *(int*) ((nint) pMsg + 4) == 256 ? (uint) *(int*) ((nint) pMsg + 8) : 0U;
       switch (nKey)
       {
         case 13:
@@ -399,7 +399,7 @@ namespace _365_TO_PST
     internal static unsafe int RecoveryProgressPreTranslateMessage(CDlgRecoveryProgress* p, tagMSG* pMsg)
     {
       // Return and Escape are swallowed so they cannot end the progress dialog.
-      uint nKey = (uint) *(int*) ((nint) pMsg + 8);
+      uint nKey = *(int*) ((nint) pMsg + 4) == 256 ? (uint) *(int*) ((nint) pMsg + 8) : 0U;
       switch (nKey)
       {
         case 13:
@@ -656,7 +656,7 @@ namespace _365_TO_PST
     internal static unsafe int NewRegistrationPreTranslateMessage(CNewRegistrationOnline* p, tagMSG* pMsg)
     {
       // Return and Escape are swallowed so they cannot end the registration dialog.
-      uint nKey = (uint) *(int*) ((nint) pMsg + 8);
+      uint nKey = *(int*) ((nint) pMsg + 4) == 256 ? (uint) *(int*) ((nint) pMsg + 8) : 0U;
       switch (nKey)
       {
         case 13:
