@@ -2,10 +2,9 @@ using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using Microsoft.Exchange.WebServices.Data;
 
-// The program's own native classes, declared as the module sees them: opaque, sized to cover
-// the largest offset that the module reads or writes on the 32-bit layout. Each dialog starts
-// with its CBCGPDialog base (4584 bytes, where the first members lie); each member control is a
-// CWnd with its handle at 32.
+// The program's own native classes, opaque, sized to cover the largest offset that the module
+// uses on the 32-bit layout. A dialog's CBCGPDialog base takes 4584 bytes; a member control is a
+// CWnd, its handle at 32.
 [NativeCppClass, StructLayout(LayoutKind.Sequential, Size = 4584)]
 internal struct CDlgPstTo365Migration
 {

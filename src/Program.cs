@@ -4,8 +4,7 @@ using Microsoft.Exchange.WebServices.Data;
 
 namespace _365_TO_PST
 {
-  // The rest of the program that the module calls: its globals and their exit handlers, its
-  // dialog templates and message maps, and the helpers that the module hands its work to.
+  // The rest of the program that the module calls.
   internal partial class Module1
   {
     // The program's globals. Native code keeps their addresses in 4-byte slots, so they live in
@@ -22,7 +21,7 @@ namespace _365_TO_PST
     internal static unsafe void dam() => Module1.TreeTidy(Module1.g_pStringMap);
 
     // The dialog templates, in their plainest form: the ids of the controls that each dialog's
-    // DoDataExchange binds, from which the windows stand-in makes the dialog's child windows.
+    // DoDataExchange binds.
     internal static readonly int[] IDD_WELCOME_SCREEN = { 1038, 1001, 1002 };
     internal static readonly int[] IDD_RECOVERY_PROGRESS = { 1003, 1, 1001, 1023, 1002, 1061 };
     internal static readonly int[] IDD_SAVE_AS = { 1069, 1066, 1067, 1041 };

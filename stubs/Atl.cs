@@ -61,9 +61,7 @@ namespace _365_TO_PST
         if (*pSource != chRemove)
           *pTarget++ = *pSource;
       }
-      // The empty string's shared text is never written: it has nothing to remove.
-      if (pTarget != pSource)
-        *pTarget = '\0';
+      *pTarget = '\0';
       return (int) (pSource - pTarget);
     }
 

@@ -78,29 +78,21 @@ namespace _365_TO_PST
         return s_liveBlocks.ContainsKey((int) p);
     }
 
+    // Globals are registered and ended on one thread, at start and at exit.
     internal static void AddExitFunction(nint pfn)
     {
-      lock (s_exitFunctions)
-      {
-        if (s_exitFunctions.Count == 0)
-          AppDomain.CurrentDomain.ProcessExit += (sender, e) => Crt.RunExitFunctions();
-        s_exitFunctions.Add(pfn);
-      }
+      if (s_exitFunctions.Count == 0)
+        AppDomain.CurrentDomain.ProcessExit += (sender, e) => Crt.RunExitFunctions();
+      s_exitFunctions.Add(pfn);
     }
 
     internal static void RunExitFunctions()
     {
-      // Last registered, first run; each is taken off the list before it runs, so none runs twice.
-      while (true)
+      // Last registered, first run; each leaves the list before it runs, so none runs twice.
+      for (int i = s_exitFunctions.Count - 1; i >= 0; i = s_exitFunctions.Count - 1)
       {
-        nint pfn;
-        lock (s_exitFunctions)
-        {
-          if (s_exitFunctions.Count == 0)
-            return;
-          pfn = s_exitFunctions[s_exitFunctions.Count - 1];
-          s_exitFunctions.RemoveAt(s_exitFunctions.Count - 1);
-        }
+        nint pfn = s_exitFunctions[i];
+        s_exitFunctions.RemoveAt(i);
         ((delegate*<void>) pfn)();
       }
     }

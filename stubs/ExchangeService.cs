@@ -9,8 +9,6 @@ namespace Microsoft.Exchange.WebServices.Data
 {
   internal class Item
   {
-    internal string Subject { get; set; }
-
     internal bool IsRead { get; set; }
   }
 
@@ -21,7 +19,7 @@ namespace Microsoft.Exchange.WebServices.Data
     // Appends the messages to the folder, read or unread, and returns the items made for them.
     internal List<Item> AppendMessages(string strFolderUrl, IEnumerable<MailMessage> messages, bool bRead)
     {
-      List<Item> listCreated = messages.Select(message => new Item { Subject = message.Subject, IsRead = bRead }).ToList();
+      List<Item> listCreated = messages.Select(message => new Item { IsRead = bRead }).ToList();
       if (!this.Folders.ContainsKey(strFolderUrl))
         this.Folders[strFolderUrl] = new List<Item>();
       this.Folders[strFolderUrl].AddRange(listCreated);

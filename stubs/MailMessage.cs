@@ -4,6 +4,5 @@ namespace Aspose.Email
 {
   internal class MailMessage
   {
-    internal string Subject { get; set; }
   }
 }

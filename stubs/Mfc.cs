@@ -1,7 +1,5 @@
-// Stand-in for MFC and BCGControlBar, the window framework: the classes that the module reaches
-// (opaque on the 32-bit layout, a CWnd's window handle at 32), arrays, the archive, exceptions,
-// runtime classes, message maps and the bases of the program's controls. The windows and what
-// they do are in Windows.cs.
+// Stand-in for MFC and BCGControlBar: their classes (opaque on the 32-bit layout, a CWnd's window
+// handle at 32), arrays, archive, exceptions, runtime classes, message maps, control bases.
 using System;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
@@ -96,7 +94,8 @@ internal struct HWND__ { }
 internal struct HKEY__ { }
 
 // Runtime classes and message maps are static tables outside the 32-bit objects, and a
-// function pointer does not fit 4 bytes on this machine, so their fields are full pointers.
+// function pointer does not fit 4 bytes on this machine, so their fields are full pointers
+// (void*, as Mono does not load a field of function pointer type).
 internal unsafe struct CRuntimeClass
 {
   internal sbyte* m_lpszClassName;
@@ -104,7 +103,7 @@ internal unsafe struct CRuntimeClass
 
 internal unsafe struct AFX_MSGMAP
 {
-  internal delegate*<AFX_MSGMAP*> pfnGetBaseMap;
+  internal void* pfnGetBaseMap;
   internal AFX_MSGMAP_ENTRY* lpEntries;
 }
 
@@ -147,8 +146,7 @@ namespace _365_TO_PST
       return pClass;
     }
 
-    // A static message map: the getter of its base class's map, and its entries, ended by an
-    // AfxSig_end entry as BEGIN_MESSAGE_MAP and END_MESSAGE_MAP make it.
+    // A static message map: its base class's map getter, and its entries ended by AfxSig_end.
     internal static unsafe AFX_MSGMAP* AfxMessageMap(delegate*<AFX_MSGMAP*> pfnGetBaseMap, params AFX_MSGMAP_ENTRY[] entries)
     {
       AFX_MSGMAP_ENTRY* pEntries = (AFX_MSGMAP_ENTRY*) Marshal.AllocHGlobal(sizeof(AFX_MSGMAP_ENTRY) * (entries.Length + 1));
@@ -156,7 +154,7 @@ namespace _365_TO_PST
         pEntries[i] = entries[i];
       pEntries[entries.Length] = default(AFX_MSGMAP_ENTRY);
       AFX_MSGMAP* pMap = (AFX_MSGMAP*) Marshal.AllocHGlobal(sizeof(AFX_MSGMAP));
-      pMap->pfnGetBaseMap = pfnGetBaseMap;
+      pMap->pfnGetBaseMap = (void*) pfnGetBaseMap;
       pMap->lpEntries = pEntries;
       return pMap;
     }

@@ -122,24 +122,16 @@ namespace _365_TO_PST
     // raise and the common ones.
     internal static int drg(int nWin32Error)
     {
+      // File or path not found: ENOENT; access denied: EACCES; bad handle or parameter: EINVAL;
+      // out of memory: ENOMEM; file exists: EEXIST.
       switch (nWin32Error)
       {
-        case 2: // ERROR_FILE_NOT_FOUND
-        case 3: // ERROR_PATH_NOT_FOUND
-          return 2; // ENOENT
-        case 5: // ERROR_ACCESS_DENIED
-          return 13; // EACCES
-        case 6: // ERROR_INVALID_HANDLE
-        case 87: // ERROR_INVALID_PARAMETER
-          return 22; // EINVAL
-        case 8: // ERROR_NOT_ENOUGH_MEMORY
-        case 14: // ERROR_OUTOFMEMORY
-          return 12; // ENOMEM
-        case 80: // ERROR_FILE_EXISTS
-        case 183: // ERROR_ALREADY_EXISTS
-          return 17; // EEXIST
-        default:
-          return 0;
+        case 2: case 3: return 2;
+        case 5: return 13;
+        case 6: case 87: return 22;
+        case 8: case 14: return 12;
+        case 80: case 183: return 17;
+        default: return 0;
       }
     }
 

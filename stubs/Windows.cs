@@ -1,9 +1,7 @@
-// Stand-in for the Windows window manager, and for the parts of MFC and BCGControlBar that act
-// through it: a table of windows by small int handle, each with its parent, control id,
-// rectangle (its client area too, as these windows have no frame), the C++ object attached to
-// it and a few stored values. Dialogs are made from their templates (src/Program.cs). A message
-// goes through the attached object's message map, then the window's own procedure; painting,
-// focus and the message loop are not rebuilt.
+// Stand-in for the Windows window manager and the parts of MFC and BCGControlBar that act through
+// it: a table of windows by small int handle, each with its parent, control id, rectangle (its
+// client area too: no frame), attached C++ object and a few stored values. A message goes through
+// the object's message map, then the window's own procedure. Painting and focus are not rebuilt.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -45,8 +43,8 @@ namespace _365_TO_PST
 
     private static Window ChildOf(int hParent, int nID) => Window.Table.Values.FirstOrDefault(w => w.hParent == hParent && w.hParent != 0 && w.nID == nID);
 
-    // CWnd::CreateDlgIndirect: the dialog's window, attached to p with its message map, and a
-    // child window for each control of the template.
+    // CWnd::CreateDlgIndirect: the dialog's window, attached to p with its message map, and one
+    // child a control of the template.
     internal static unsafe int CreateDlgIndirect(CWnd* p, int[] nTemplate, AFX_MSGMAP* pMessageMap)
     {
       int hDlg = Module1.CreateWindowW(0, 0, null);
@@ -58,12 +56,9 @@ namespace _365_TO_PST
       return hDlg;
     }
 
-    // DestroyWindow: its children first; an attached object loses its handle, a temporary one
-    // is freed.
+    // DestroyWindow: an attached object loses its handle, a temporary one is freed.
     internal static unsafe void DestroyWindow(int hWnd)
     {
-      foreach (Window child in Window.Table.Values.Where(w => w.hParent == hWnd).ToList())
-        Module1.DestroyWindow(child.hWnd);
       Window window = Window.Table[hWnd];
       Window.Table.Remove(hWnd);
       if (window.bTemporary)
@@ -164,7 +159,7 @@ namespace _365_TO_PST
     // maps of its bases, calls its handler on that object.
     private static unsafe bool AfxDispatch(Window w, uint Msg, uint wParam, int lParam)
     {
-      for (AFX_MSGMAP* pMap = w.pMessageMap; pMap != null; pMap = pMap->pfnGetBaseMap == null ? null : pMap->pfnGetBaseMap())
+      for (AFX_MSGMAP* pMap = w.pMessageMap; pMap != null; pMap = pMap->pfnGetBaseMap == null ? null : ((delegate*<AFX_MSGMAP*>) pMap->pfnGetBaseMap)())
       {
         for (AFX_MSGMAP_ENTRY* pEntry = pMap->lpEntries; pEntry->nSig != Module1.AfxSig_end; ++pEntry)
         {
@@ -178,8 +173,8 @@ namespace _365_TO_PST
       return false;
     }
 
-    // The window's own procedure, or 0 where it has none, as DefWindowProc answers the messages
-    // that reach it here; CWnd::Default and the framework's base handlers end in it.
+    // The window's own procedure, else 0 as DefWindowProc answers these messages; CWnd::Default
+    // and the framework's base handlers end here.
     private static int DefWindowProc(Window w, uint Msg, uint wParam, int lParam) => w.pfnWndProc == null ? 0 : w.pfnWndProc(Msg, wParam, lParam);
 
     // CBCGPDialog::OnSize
