@@ -681,8 +681,8 @@ namespace _365_TO_PST
       // closed on both the success and the failure path after a successful create.
       if (Module1.RegCreateKeyExW(hKey, szKey, 0U, null, 0U, 983103U, null, (HKEY__**) p, null) == 0)
       {
-        // The code scans to the terminating NUL. The byte length excludes the terminator and is
-        // kept even, so "ab" is stored as 4 bytes of REG_SZ (type 1).
+        // The code scans to the terminating NUL. The byte length includes the terminator, as
+        // REG_SZ (type 1) needs, so "ab" is stored as 6 bytes.
         char* pEnd = lpData;
         if ((int) *lpData != 0)
         {
@@ -692,7 +692,7 @@ namespace _365_TO_PST
           }
           while ((int) *pEnd != 0);
         }
-        if (Module1.RegSetValueExW((HKEY__*) *(int*) p, lpValueName, 0U, 1U, (byte*) lpData, (uint) (int) ((nint) pEnd - (nint) lpData >> 1 << 1)) == 0)
+        if (Module1.RegSetValueExW((HKEY__*) *(int*) p, lpValueName, 0U, 1U, (byte*) lpData, (uint) (int) ((nint) pEnd - (nint) lpData + 2 >> 1 << 1)) == 0)
         {
           Module1.RegCloseKey((HKEY__*) *(int*) p);
           // Returns 1 only when both the create and the set succeed, and 0 otherwise.
