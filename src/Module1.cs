@@ -28,18 +28,13 @@ namespace _365_TO_PST
       string strClientSecret = new string(Module1.dfx((ATL.CSimpleStringW*) ((nint) objCredentials + 8)));
       // Each value is stored as Base64 of its UTF-8 bytes. This only keeps the XML well formed;
       // anyone can decode it, so the file is not protected by it.
-      XElement xmlCredentials = new XElement((XName) "Credentials", new XElement((XName) "TenantId", (object) Convert.ToBase64String(Encoding.UTF8.GetBytes(strTenantId))), new XElement((XName) "ClientId", (object) Convert.ToBase64String(Encoding.UTF8.GetBytes(strClientId))), new XElement((XName) "ClientSecret", (object) Convert.ToBase64String(Encoding.UTF8.GetBytes(strClientSecret))));
-      string strExtension = ".xml";
-      string strFileName = "Source_" + strExecutableName + strExtension;
+      XElement xmlCredentials = new XElement("Credentials", new XElement("TenantId", Convert.ToBase64String(Encoding.UTF8.GetBytes(strTenantId))), new XElement("ClientId", Convert.ToBase64String(Encoding.UTF8.GetBytes(strClientId))), new XElement("ClientSecret", Convert.ToBase64String(Encoding.UTF8.GetBytes(strClientSecret))));
+      string strFileName = "Source_" + strExecutableName + ".xml";
       if (!bIsSource)
-      {
-        string strDestinationExtension = ".xml";
-        strFileName = "Destination_" + strExecutableName + strDestinationExtension;
-      }
-      string strSeparator = "\\";
+        strFileName = "Destination_" + strExecutableName + ".xml";
       // Example: strPath "C:\App", exe "Tool", source gives "C:\App\Cred_Tool\Source_Tool.xml".
       // The Cred_ folder must already exist, and any existing file is overwritten.
-      string strFilePath = strPath + "\\Cred_" + strExecutableName + strSeparator + strFileName;
+      string strFilePath = strPath + "\\Cred_" + strExecutableName + "\\" + strFileName;
       xmlCredentials.Save(strFilePath);
     }
 
@@ -114,7 +109,7 @@ namespace _365_TO_PST
     internal static unsafe void FreeListNode(std._Default_allocator_wrapper* _Al, std._List_node* _Ptr)
     {
       Module1.dfy((ATL.CStringW*) ((nint) _Ptr + 16));
-      Module1.delete((void*) _Ptr, 24U);
+      Module1.delete(_Ptr, 24U);
     }
 
     internal static unsafe std._List_node* AllocateListNodes(
@@ -185,7 +180,7 @@ namespace _365_TO_PST
           // 536870911 is the largest element count whose byte size (count * 4) fits in a uint, so
           // each chunk is transferred in one call.
           uint nChunk = nRemaining < 536870911U ? nRemaining : 536870911U;
-          Module1.dlk(ar, (void*) pItem, nChunk * 4U);
+          Module1.dlk(ar, pItem, nChunk * 4U);
           nRemaining -= nChunk;
           pItem = (CBCGPGridItem**) ((nint) pItem + (int) (nChunk * 4U));
         }
@@ -198,7 +193,7 @@ namespace _365_TO_PST
           uint nBytes = nChunk * 4U;
           // A short read leaves the array partly filled, so it is reported as archive exception 3
           // instead of being returned as success.
-          if (Module1.dll(ar, (void*) pItem, nBytes) != nBytes)
+          if (Module1.dll(ar, pItem, nBytes) != nBytes)
           {
             AfxThrowArchiveException(3, 0);
             break;
@@ -312,7 +307,7 @@ namespace _365_TO_PST
       // When the flag at 11036 is set, only button 1001 is placed, 70 px wide at 10 px from the
       // right and 20 px tall, 20 px above the bottom. Example: for cx=500 and cy=400 it is placed
       // at (430,360) with size 60x20.
-      if (*(byte*) ((nint) p + 11036) != (byte) 0)
+      if (*(byte*) ((nint) p + 11036) != 0)
       {
         if (pButton == null)
           return;
@@ -329,7 +324,7 @@ namespace _365_TO_PST
           // Any other mode centres it vertically, 20 to 40 px below the middle.
           if (*(int*) ((nint) p + 4724) == 2)
           {
-            if (*(byte*) ((nint) p + 11037) != (byte) 0)
+            if (*(byte*) ((nint) p + 11037) != 0)
             {
               int x = cx - 110;
               int y = cy - 30;
@@ -359,7 +354,7 @@ namespace _365_TO_PST
         // earlier would act on a control with no window.
         if (pLink == null || *(int*) ((nint) pLink + 32) == 0)
           return;
-        if (*(byte*) ((nint) p + 11037) != (byte) 0)
+        if (*(byte*) ((nint) p + 11037) != 0)
         {
           int x = cx - 325;
           int y = cy - 30;
@@ -432,7 +427,7 @@ namespace _365_TO_PST
       {
         CWnd* pBuddyWnd = (CWnd*) ((nint) p - 128);
         int hBuddyWnd = pBuddyWnd == null ? 0 : *(int*) ((nint) pBuddyWnd + 32);
-        if (((int) Module1.SendMessageW((HWND__*) hBuddyWnd, 4151U, 0U, 0) & 65536) != 0)
+        if ((Module1.SendMessageW((HWND__*) hBuddyWnd, 4151U, 0U, 0) & 65536) != 0)
           return 1;
       }
       return 0;
@@ -612,7 +607,7 @@ namespace _365_TO_PST
       std._Tree_node* _Ptr)
     {
       Module1.dfy((ATL.CStringW*) ((nint) _Ptr + 16));
-      Module1.delete((void*) _Ptr, 24U);
+      Module1.delete(_Ptr, 24U);
     }
 
     /// <summary>
@@ -684,15 +679,15 @@ namespace _365_TO_PST
         // The code scans to the terminating NUL. The byte length includes the terminator, as
         // REG_SZ (type 1) needs, so "ab" is stored as 6 bytes.
         char* pEnd = lpData;
-        if ((int) *lpData != 0)
+        if (*lpData != 0)
         {
           do
           {
             pEnd = (char*) ((nint) pEnd + 2);
           }
-          while ((int) *pEnd != 0);
+          while (*pEnd != 0);
         }
-        if (Module1.RegSetValueExW((HKEY__*) *(int*) p, lpValueName, 0U, 1U, (byte*) lpData, (uint) (int) ((nint) pEnd - (nint) lpData + 2 >> 1 << 1)) == 0)
+        if (Module1.RegSetValueExW((HKEY__*) *(int*) p, lpValueName, 0U, 1U, (byte*) lpData, (uint) ((nint) pEnd - (nint) lpData + 2 >> 1 << 1)) == 0)
         {
           Module1.RegCloseKey((HKEY__*) *(int*) p);
           // Returns 1 only when both the create and the set succeed, and 0 otherwise.
@@ -735,7 +730,7 @@ namespace _365_TO_PST
       // Values above 32 bits are peeled off nine digits at a time with 64-bit division. Each chunk
       // always writes exactly nine digits, keeping inner zeros. Example: 5000000000 writes
       // "000000000" and then "5".
-      while (_UVal > (ulong) uint.MaxValue)
+      while (_UVal > uint.MaxValue)
       {
         ulong quotient = _UVal / 1000000000UL;
         uint chunk = (uint) (_UVal - quotient * 1000000000UL);
@@ -830,7 +825,7 @@ namespace _365_TO_PST
       // The Win32 code is tagged with the system category returned by dqq, keeping its numeric
       // value.
       std.error_category* pCategory = (std.error_category*) Module1.dqq();
-      *(int*) p = (int) (uint) _Errno;
+      *(int*) p = (int) _Errno;
       *(int*) ((nint) p + 4) = (int) pCategory;
       return p;
     }
@@ -870,7 +865,7 @@ namespace _365_TO_PST
       Module1.dmj(strData);
       Module1.dmi(strData);
       // Control characters 0 to 31 are removed last, including any left after dmj and dmi.
-      for (byte ch = 0; (int) ch < 32 /*0x20*/; ++ch)
+      for (byte ch = 0; ch < 32; ++ch)
         Module1.dmm(strData, (char) ch);
     }
 
@@ -898,14 +893,14 @@ namespace _365_TO_PST
       {
         Module1.AddBunchRecords(pCCommonAsposeManager, strFolderUrl, strListMessagesRead, true, strListMessagesReadEWS, strListMessagesUnreadEWS);
         Module1.cfx(strListProcessed);
-        *(long*) ullTotalSize_strListMessagesRead = 0L;
+        *ullTotalSize_strListMessagesRead = 0UL;
       }
       // The unread list is checked independently, so one call can flush both batches.
       if (strListMessagesUnread.Count <= 20)
         return;
       Module1.AddBunchRecords(pCCommonAsposeManager, strFolderUrl, strListMessagesUnread, false, strListMessagesReadEWS, strListMessagesUnreadEWS);
       Module1.cfx(strListProcessed);
-      *(long*) ullTotalSize_strListMessagesUnread = 0L;
+      *ullTotalSize_strListMessagesUnread = 0UL;
     }
 
     internal static unsafe void AddMailMessageToList(
@@ -922,12 +917,12 @@ namespace _365_TO_PST
       if (bRead)
       {
         strListMessagesRead.Add(mail);
-        *(long*) ullTotalSize_strListMessagesRead = (long) *ullTotalSize_strListMessagesRead + (long) *ullFileSize;
+        *ullTotalSize_strListMessagesRead += *ullFileSize;
       }
       else
       {
         strListMessagesUnread.Add(mail);
-        *(long*) ullTotalSize_strListMessagesUnread = (long) *ullTotalSize_strListMessagesUnread + (long) *ullFileSize;
+        *ullTotalSize_strListMessagesUnread += *ullFileSize;
       }
     }
 

@@ -83,7 +83,7 @@ namespace _365_TO_PST
       // is freed without FreeListNode, and its slot is cleared.
       std._List_node* pHead = (std._List_node*) *(int*) p;
       Module1.EraseListTree(p, _Al, (std._List_node*) *(int*) ((nint) pHead + 4));
-      Module1.delete((void*) pHead, 24U);
+      Module1.delete(pHead, 24U);
       *(int*) p = 0;
     }
 
@@ -92,7 +92,7 @@ namespace _365_TO_PST
       // The same tidy as cpg, for the tree.
       std._Tree_node* pHead = (std._Tree_node*) *(int*) p;
       Module1.EraseTree(p, _Al, (std._Tree_node*) *(int*) ((nint) pHead + 4));
-      Module1.delete((void*) pHead, 24U);
+      Module1.delete(pHead, 24U);
       *(int*) p = 0;
     }
 
