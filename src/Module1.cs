@@ -775,9 +775,8 @@ namespace _365_TO_PST
     internal static unsafe std.error_code* MakeGenericErrorCode(std.error_code* p, std.errc _Errno)
     {
       // The code is tagged with the generic (POSIX) category returned by dqp.
-      std.error_category* pCategory = (std.error_category*) Module1.dqp();
       *(int*) p = (int) _Errno;
-      *(int*) ((nint) p + 4) = (int) pCategory;
+      *(int*) ((nint) p + 4) = (int) Module1.dqp();
       return p;
     }
 
@@ -797,14 +796,12 @@ namespace _365_TO_PST
       int nPosixCode = Module1.drg(_Errval);
       if (nPosixCode == 0)
       {
-        std.error_category* pSystemCategory = (std.error_category*) Module1.dqq();
         *(int*) s = _Errval;
-        *(int*) ((nint) s + 4) = (int) pSystemCategory;
+        *(int*) ((nint) s + 4) = (int) Module1.dqq();
         return s;
       }
-      std.error_category* pGenericCategory = (std.error_category*) Module1.dqp();
       *(int*) s = nPosixCode;
-      *(int*) ((nint) s + 4) = (int) pGenericCategory;
+      *(int*) ((nint) s + 4) = (int) Module1.dqp();
       return s;
     }
 
@@ -824,9 +821,8 @@ namespace _365_TO_PST
     {
       // The Win32 code is tagged with the system category returned by dqq, keeping its numeric
       // value.
-      std.error_category* pCategory = (std.error_category*) Module1.dqq();
       *(int*) p = (int) _Errno;
-      *(int*) ((nint) p + 4) = (int) pCategory;
+      *(int*) ((nint) p + 4) = (int) Module1.dqq();
       return p;
     }
 
