@@ -10,7 +10,7 @@ namespace _365_TO_PST
 {
   internal partial class Module1
   {
-    internal static unsafe void OnNcLButtonDownMigrationDlg(CDlgPstTo365Migration* p, uint nID, int lParam) => Module1.dmw((CBCGPDialog*) p, nID, lParam);
+    internal static unsafe void OnNcLButtonDownMigrationDlg(CDlgPstTo365Migration* p, uint nID, int lParam) => Module1.OnNcLButtonDown((CBCGPDialog*) p, nID, lParam);
 
     internal static unsafe void InitMigrationDlgCornerButton(CDlgPstTo365Migration* p) => Module1.cnt(p);
 
@@ -23,9 +23,9 @@ namespace _365_TO_PST
     {
       // The three strings are read from consecutive 4-byte slots of Cred_Details, in the order
       // tenant, client, secret.
-      string strTenantId = new string(Module1.dfx((ATL.CSimpleStringW*) objCredentials));
-      string strClientId = new string(Module1.dfx((ATL.CSimpleStringW*) ((nint) objCredentials + 4)));
-      string strClientSecret = new string(Module1.dfx((ATL.CSimpleStringW*) ((nint) objCredentials + 8)));
+      string strTenantId = new string(Module1.GetString((ATL.CSimpleStringW*) objCredentials));
+      string strClientId = new string(Module1.GetString((ATL.CSimpleStringW*) ((nint) objCredentials + 4)));
+      string strClientSecret = new string(Module1.GetString((ATL.CSimpleStringW*) ((nint) objCredentials + 8)));
       // Each value is stored as Base64 of its UTF-8 bytes. This only keeps the XML well formed;
       // anyone can decode it, so the file is not protected by it.
       XElement xmlCredentials = new XElement("Credentials", new XElement("TenantId", Convert.ToBase64String(Encoding.UTF8.GetBytes(strTenantId))), new XElement("ClientId", Convert.ToBase64String(Encoding.UTF8.GetBytes(strClientId))), new XElement("ClientSecret", Convert.ToBase64String(Encoding.UTF8.GetBytes(strClientSecret))));
@@ -108,7 +108,7 @@ namespace _365_TO_PST
 
     internal static unsafe void FreeListNode(std._Default_allocator_wrapper* _Al, std._List_node* _Ptr)
     {
-      Module1.dfy((ATL.CStringW*) ((nint) _Ptr + 16));
+      Module1.Destructor((ATL.CStringW*) ((nint) _Ptr + 16));
       Module1.delete(_Ptr, 24U);
     }
 
@@ -117,15 +117,16 @@ namespace _365_TO_PST
       uint _Count)
     {
       // 178956970 is the largest count for which count * 24 still fits in 32 bits (178956970 * 24
-      // = 4294967280). A larger count goes to ccs before the multiply can wrap.
+      // = 4294967280). A larger count goes to _Throw_bad_array_new_length before the multiply
+      // can wrap.
       if (_Count > 178956970U)
-        Module1.ccs();
+        Module1._Throw_bad_array_new_length();
       uint nSize = _Count * 24U;
       void* pMemory;
-      // A request of 4096 bytes or more takes the cck path. A count of zero yields null without
-      // allocating.
+      // A request of 4096 bytes or more takes the AllocateAligned path. A count of zero yields
+      // null without allocating.
       if (nSize >= 4096U)
-        pMemory = Module1.cck(nSize);
+        pMemory = Module1.AllocateAligned(nSize);
       else if (nSize != 0U)
         pMemory = Module1.@new(nSize);
       else
@@ -144,7 +145,7 @@ namespace _365_TO_PST
 
     internal static unsafe void FreeVectorAlloc(std._Vector_alloc* p) => Module1.FreeVectorStorage((std._Vector_val*) p);
 
-    internal static unsafe void ReleaseContainerProxy(std._Container_proxy* p) => Module1.dfy((ATL.CStringW*) p);
+    internal static unsafe void ReleaseContainerProxy(std._Container_proxy* p) => Module1.Destructor((ATL.CStringW*) p);
 
     [return: MarshalAs(UnmanagedType.U1)]
     internal static unsafe bool IsKeyNotBeforeBound(
@@ -154,7 +155,7 @@ namespace _365_TO_PST
     {
       // The head sentinel never counts as a bound. Otherwise the result is true when the key
       // compares greater than or equal to the node key at offset 16.
-      return *(sbyte*) ((nint) _Bound + 13) == 0 && Module1.dfs(_Keyval, Module1.dfx((ATL.CSimpleStringW*) ((nint) _Bound + 16))) >= 0;
+      return *(sbyte*) ((nint) _Bound + 13) == 0 && Module1.Compare(_Keyval, Module1.GetString((ATL.CSimpleStringW*) ((nint) _Bound + 16))) >= 0;
     }
 
     internal static unsafe void delete(
@@ -180,7 +181,7 @@ namespace _365_TO_PST
           // 536870911 is the largest element count whose byte size (count * 4) fits in a uint, so
           // each chunk is transferred in one call.
           uint nChunk = nRemaining < 536870911U ? nRemaining : 536870911U;
-          Module1.dlk(ar, pItem, nChunk * 4U);
+          Module1.Write(ar, pItem, nChunk * 4U);
           nRemaining -= nChunk;
           pItem = (CBCGPGridItem**) ((nint) pItem + (int) (nChunk * 4U));
         }
@@ -193,7 +194,7 @@ namespace _365_TO_PST
           uint nBytes = nChunk * 4U;
           // A short read leaves the array partly filled, so it is reported as archive exception 3
           // instead of being returned as success.
-          if (Module1.dll(ar, pItem, nBytes) != nBytes)
+          if (Module1.Read(ar, pItem, nBytes) != nBytes)
           {
             AfxThrowArchiveException(3, 0);
             break;
@@ -210,7 +211,7 @@ namespace _365_TO_PST
       *(int*) ((nint) p + 16) = 0;
       *(int*) ((nint) p + 8) = 0;
       *(int*) ((nint) p + 4) = 0;
-      Module1.dim(*(int*) ((nint) p + 20));
+      Module1.delete(*(int*) ((nint) p + 20));
       *(int*) ((nint) p + 20) = 0;
     }
 
@@ -269,7 +270,7 @@ namespace _365_TO_PST
       return s;
     }
 
-    internal static unsafe CRuntimeClass* WelcomeScreenGetBaseClass() => Module1.dfp();
+    internal static unsafe CRuntimeClass* WelcomeScreenGetBaseClass() => Module1.CBCGPDialogClass();
 
     internal static unsafe void WelcomeScreenDoDataExchange(CDlgPstTo365WelcomeScreen* p, CDataExchange* pDX)
     {
@@ -292,7 +293,7 @@ namespace _365_TO_PST
         case 27:
           return 1;
         default:
-          return Module1.dmp((CBCGPDialog*) p, pMsg);
+          return Module1.PreTranslateMessage((CBCGPDialog*) p, pMsg);
       }
     }
 
@@ -302,8 +303,8 @@ namespace _365_TO_PST
       int cx,
       int cy)
     {
-      Module1.dmc((CBCGPDialog*) p, nType, cx, cy);
-      CWnd* pButton = Module1.dfi((CWnd*) p, 1001);
+      Module1.OnSize((CBCGPDialog*) p, nType, cx, cy);
+      CWnd* pButton = Module1.GetDlgItem((CWnd*) p, 1001);
       // When the flag at 11036 is set, only button 1001 is placed, 70 px wide at 10 px from the
       // right and 20 px tall, 20 px above the bottom. Example: for cx=500 and cy=400 it is placed
       // at (430,360) with size 60x20.
@@ -314,7 +315,7 @@ namespace _365_TO_PST
         int x = cx - 70;
         int y = cy - 40;
         int right = cx - 10;
-        Module1.dje(pButton, x, y, right - x, cy - 20 - y, 1);
+        Module1.MoveWindow(pButton, x, y, right - x, cy - 20 - y, 1);
       }
       else
       {
@@ -329,14 +330,14 @@ namespace _365_TO_PST
               int x = cx - 110;
               int y = cy - 30;
               int right = cx - 10;
-              Module1.dje(pButton, x, y, right - x, cy - 10 - y, 1);
+              Module1.MoveWindow(pButton, x, y, right - x, cy - 10 - y, 1);
             }
             else
             {
               int x = cx - 110;
               int y = cy - 35;
               int right = cx - 10;
-              Module1.dje(pButton, x, y, right - x, cy - 15 - y, 1);
+              Module1.MoveWindow(pButton, x, y, right - x, cy - 15 - y, 1);
             }
           }
           else
@@ -346,7 +347,7 @@ namespace _365_TO_PST
             int y = middle + 20;
             int right = cx - 10;
             int bottom = middle + 40;
-            Module1.dje(pButton, x, y, right - x, bottom - y, 1);
+            Module1.MoveWindow(pButton, x, y, right - x, bottom - y, 1);
           }
         }
         CWnd* pLink = (CWnd*) ((nint) p + 7880);
@@ -359,23 +360,23 @@ namespace _365_TO_PST
           int x = cx - 325;
           int y = cy - 30;
           int right = x + 200;
-          Module1.dje((CWnd*) ((nint) p + 7880), x, y, right - x, cy - 10 - y, 1);
+          Module1.MoveWindow((CWnd*) ((nint) p + 7880), x, y, right - x, cy - 10 - y, 1);
         }
         else
         {
           int x = cx - 325;
           int y = cy - 35;
           int right = cx - 125;
-          Module1.dje((CWnd*) ((nint) p + 7880), x, y, right - x, cy - 15 - y, 1);
+          Module1.MoveWindow((CWnd*) ((nint) p + 7880), x, y, right - x, cy - 15 - y, 1);
         }
       }
     }
 
-    internal static unsafe void WelcomeScreenCloseStoredHandle(CDlgPstTo365WelcomeScreen* p) => Module1.coj(*(int*) ((nint) p + 11032));
+    internal static unsafe void WelcomeScreenCloseStoredHandle(CDlgPstTo365WelcomeScreen* p) => Module1.CloseHandle(*(int*) ((nint) p + 11032));
 
-    internal static unsafe CRuntimeClass* RecoveryProgressGetBaseClass() => Module1.dfp();
+    internal static unsafe CRuntimeClass* RecoveryProgressGetBaseClass() => Module1.CBCGPDialogClass();
 
-    internal static unsafe void ListCtrlExDestructor(CBCGPListCtrlEx* p) => Module1.dmq((CBCGPListCtrl*) p);
+    internal static unsafe void ListCtrlExDestructor(CBCGPListCtrlEx* p) => Module1.Destructor((CBCGPListCtrl*) p);
 
     internal static unsafe void RecoveryProgressDoDataExchange(CDlgRecoveryProgress* p, CDataExchange* pDX)
     {
@@ -389,7 +390,7 @@ namespace _365_TO_PST
 
     internal static unsafe AFX_MSGMAP* RecoveryProgressGetMessageMap(CDlgRecoveryProgress* p) => Module1.crn();
 
-    internal static unsafe void ListItemUpdationInfoDestructor(ListItemUpdationInfo* p) => Module1.dfy((ATL.CStringW*) ((nint) p + 8));
+    internal static unsafe void ListItemUpdationInfoDestructor(ListItemUpdationInfo* p) => Module1.Destructor((ATL.CStringW*) ((nint) p + 8));
 
     internal static unsafe int RecoveryProgressPreTranslateMessage(CDlgRecoveryProgress* p, tagMSG* pMsg)
     {
@@ -401,7 +402,7 @@ namespace _365_TO_PST
         case 27:
           return 1;
         default:
-          return Module1.dmp((CBCGPDialog*) p, pMsg);
+          return Module1.PreTranslateMessage((CBCGPDialog*) p, pMsg);
       }
     }
 
@@ -419,7 +420,7 @@ namespace _365_TO_PST
       // Message 4151 is a private query. The wrapper itself answers it with 0.
       if (message == 4151U)
         return 0;
-      if (Module1.doe((CBCGPInternalScrollBarWrapper*) p, message, wParam, lParam) != 0)
+      if (Module1.WindowProc((CBCGPInternalScrollBarWrapper*) p, message, wParam, lParam) != 0)
         return 1;
       // Messages 256 to 265 are the keyboard range. The buddy window (128 bytes before this
       // object) is asked with 4151, and bit 0x10000 of its reply claims the key.
@@ -434,9 +435,9 @@ namespace _365_TO_PST
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool StringsDiffer(char* psz1, ATL.CStringW* str2) => Module1.dfs(str2, psz1) != 0;
+    internal static unsafe bool StringsDiffer(char* psz1, ATL.CStringW* str2) => Module1.Compare(str2, psz1) != 0;
 
-    internal static unsafe CRuntimeClass* SaveAsGetBaseClass() => Module1.dfp();
+    internal static unsafe CRuntimeClass* SaveAsGetBaseClass() => Module1.CBCGPDialogClass();
 
     internal static unsafe void SaveAsDoDataExchange(CDlgSaveAs* p, CDataExchange* pDX)
     {
@@ -455,10 +456,10 @@ namespace _365_TO_PST
       HWND__* hWndBuddy = pWndBuddy == null ? null : (HWND__*) *(int*) ((nint) pWndBuddy + 32);
       // 1129 is UDM_SETBUDDY. A null pWndBuddy clears the buddy, and the previous buddy's handle
       // is converted back into a CWnd.
-      return Module1.dox(Module1.SendMessageW((HWND__*) *(int*) ((nint) p + 32), 1129U, (uint) hWndBuddy, 0));
+      return Module1.FromHandle(Module1.SendMessageW((HWND__*) *(int*) ((nint) p + 32), 1129U, (uint) hWndBuddy, 0));
     }
 
-    internal static unsafe CRuntimeClass* ShowGroupOptionsGetBaseClass() => Module1.dfp();
+    internal static unsafe CRuntimeClass* ShowGroupOptionsGetBaseClass() => Module1.CBCGPDialogClass();
 
     internal static unsafe void ShowGroupOptionsDoDataExchange(CDlgShowGroupOptions* p, CDataExchange* pDX) => Module1.DDX_Control(pDX, 1052, (CWnd*) ((nint) p + 4584));
 
@@ -466,15 +467,15 @@ namespace _365_TO_PST
 
     internal static unsafe void AppDestroyMembers(CKernelForPstPasswordApp* p)
     {
-      Module1.cfx((CStringArray*) ((nint) p + 1040));
-      Module1.ciu((CDWordArray*) ((nint) p + 1068));
-      Module1.cfx((CStringArray*) ((nint) p + 1096));
-      Module1.ciu((CDWordArray*) ((nint) p + 1124));
+      Module1.RemoveAll((CStringArray*) ((nint) p + 1040));
+      Module1.RemoveAll((CDWordArray*) ((nint) p + 1068));
+      Module1.RemoveAll((CStringArray*) ((nint) p + 1096));
+      Module1.RemoveAll((CDWordArray*) ((nint) p + 1124));
     }
 
     internal static unsafe void ReportCtrlSetRowHeights(CBCGPReportCtrlEX1* p)
     {
-      Module1.dlv((CBCGPGridCtrl*) p);
+      Module1.SetRowHeight((CBCGPGridCtrl*) p);
       // After the base height setup, the heights are tripled. In the mode where offset 4028 is
       // zero, the height at 2712 is instead fixed at 30.
       if (*(int*) ((nint) p + 4028) == 0)
@@ -489,9 +490,9 @@ namespace _365_TO_PST
       }
     }
 
-    internal static unsafe CRuntimeClass* ReportCtrlGetBaseClass() => Module1.dfp();
+    internal static unsafe CRuntimeClass* ReportCtrlGetBaseClass() => Module1.CBCGPDialogClass();
 
-    internal static unsafe void ReportCtrlDestructor(CBCGPReportCtrlEX1* p) => Module1.dlb((CBCGPGridCtrl*) p);
+    internal static unsafe void ReportCtrlDestructor(CBCGPReportCtrlEX1* p) => Module1.Destructor((CBCGPGridCtrl*) p);
 
     internal static unsafe void SourceTargetMappingDoDataExchange(CDlgSourceTargetMapping* p, CDataExchange* pDX)
     {
@@ -502,19 +503,19 @@ namespace _365_TO_PST
 
     internal static unsafe AFX_MSGMAP* SourceTargetMappingGetMessageMap(CDlgSourceTargetMapping* p) => Module1.cty();
 
-    internal static unsafe void GridItemComboDestructor(CBCGPGridItemExCombo1* p) => Module1.dnv((CBCGPGridItem*) p);
+    internal static unsafe void GridItemComboDestructor(CBCGPGridItemExCombo1* p) => Module1.Destructor((CBCGPGridItem*) p);
 
-    internal static unsafe int SourceTargetMappingPreTranslateMessage(CDlgSourceTargetMapping* p, tagMSG* pMsg) => Module1.dmp((CBCGPDialog*) p, pMsg);
+    internal static unsafe int SourceTargetMappingPreTranslateMessage(CDlgSourceTargetMapping* p, tagMSG* pMsg) => Module1.PreTranslateMessage((CBCGPDialog*) p, pMsg);
 
-    internal static unsafe void SourceTargetMappingOnOK(CDlgSourceTargetMapping* p) => Module1.djn((CDialog*) p);
+    internal static unsafe void SourceTargetMappingOnOK(CDlgSourceTargetMapping* p) => Module1.OnOK((CDialog*) p);
 
-    internal static unsafe CRuntimeClass* AppGetBaseClass() => Module1.dpb();
+    internal static unsafe CRuntimeClass* AppGetBaseClass() => Module1.CWinAppClass();
 
     internal static unsafe AFX_MSGMAP* AppGetMessageMap(CKernelForPstPasswordApp* p) => Module1.cus();
 
     internal static unsafe void TreeTidy(std._Tree* p) => Module1.cvq((std._Tree_scary_val*) p, (std._Tree_alloc*) p);
 
-    internal static unsafe void TreeValueRelease(std._Tree_value* p) => Module1.dfy((ATL.CStringW*) p);
+    internal static unsafe void TreeValueRelease(std._Tree_value* p) => Module1.Destructor((ATL.CStringW*) p);
 
     internal static unsafe std._Tree* TreeConstruct(std._Tree* p)
     {
@@ -549,11 +550,11 @@ namespace _365_TO_PST
     {
       // The same overflow guard as in AllocateListNodes, for 24-byte tree nodes.
       if (_Count > 178956970U)
-        Module1.ccs();
+        Module1._Throw_bad_array_new_length();
       uint nSize = _Count * 24U;
       void* pMemory;
       if (nSize >= 4096U)
-        pMemory = Module1.cck(nSize);
+        pMemory = Module1.AllocateAligned(nSize);
       else if (nSize != 0U)
         pMemory = Module1.@new(nSize);
       else
@@ -580,7 +581,7 @@ namespace _365_TO_PST
     {
       // The head sentinel is never a valid bound. Otherwise the result is true when the key is not
       // less than the node key.
-      return *(sbyte*) ((nint) _Bound + 13) == 0 && Module1.dfs(_Keyval, Module1.dfx((ATL.CSimpleStringW*) ((nint) _Bound + 16))) >= 0;
+      return *(sbyte*) ((nint) _Bound + 13) == 0 && Module1.Compare(_Keyval, Module1.GetString((ATL.CSimpleStringW*) ((nint) _Bound + 16))) >= 0;
     }
 
     internal static unsafe void EraseTree(
@@ -606,7 +607,7 @@ namespace _365_TO_PST
       std._Tree_alloc* _Al,
       std._Tree_node* _Ptr)
     {
-      Module1.dfy((ATL.CStringW*) ((nint) _Ptr + 16));
+      Module1.Destructor((ATL.CStringW*) ((nint) _Ptr + 16));
       Module1.delete(_Ptr, 24U);
     }
 
@@ -635,7 +636,7 @@ namespace _365_TO_PST
 
     internal static unsafe int AppHasOption1(CWinApp* p) => *(int*) ((nint) p + 172) & 1;
 
-    internal static unsafe CRuntimeClass* NewRegistrationGetBaseClass() => Module1.dfp();
+    internal static unsafe CRuntimeClass* NewRegistrationGetBaseClass() => Module1.CBCGPDialogClass();
 
     internal static unsafe void NewRegistrationDoDataExchange(CNewRegistrationOnline* p, CDataExchange* pDX)
     {
@@ -658,13 +659,13 @@ namespace _365_TO_PST
         case 27:
           return 1;
         default:
-          return Module1.dmp((CBCGPDialog*) p, pMsg);
+          return Module1.PreTranslateMessage((CBCGPDialog*) p, pMsg);
       }
     }
 
-    internal static unsafe void NewRegistrationOnOK(CNewRegistrationOnline* p) => Module1.djn((CDialog*) p);
+    internal static unsafe void NewRegistrationOnOK(CNewRegistrationOnline* p) => Module1.OnOK((CDialog*) p);
 
-    internal static unsafe void NewRegistrationOnCancel(CNewRegistrationOnline* p) => Module1.dlo((CDialog*) p);
+    internal static unsafe void NewRegistrationOnCancel(CNewRegistrationOnline* p) => Module1.OnCancel((CDialog*) p);
 
     internal static unsafe void NewRegistrationNoOp(CNewRegistrationOnline* p)
     {
@@ -716,7 +717,7 @@ namespace _365_TO_PST
         hResult = lastError;
       else
         hResult = lastError & 65535U | 2147942400U;
-      Module1.cdp((int) hResult);
+      Module1.AtlThrow((int) hResult);
     }
 
     internal static unsafe void RegisterExitHandlerA() => Module1._atexit_m(&Module1.cxp);
@@ -774,9 +775,9 @@ namespace _365_TO_PST
 
     internal static unsafe std.error_code* MakeGenericErrorCode(std.error_code* p, std.errc _Errno)
     {
-      // The code is tagged with the generic (POSIX) category returned by dqp.
+      // The code is tagged with the generic (POSIX) category returned by GenericCategory.
       *(int*) p = (int) _Errno;
-      *(int*) ((nint) p + 4) = (int) Module1.dqp();
+      *(int*) ((nint) p + 4) = (int) Module1.GenericCategory();
       return p;
     }
 
@@ -793,15 +794,15 @@ namespace _365_TO_PST
     {
       // A Win32 code that has a generic equivalent is reported in the generic category. A code
       // without one (mapping result 0) stays in the system category unchanged.
-      int nPosixCode = Module1.drg(_Errval);
+      int nPosixCode = Module1.WinErrorMap(_Errval);
       if (nPosixCode == 0)
       {
         *(int*) s = _Errval;
-        *(int*) ((nint) s + 4) = (int) Module1.dqq();
+        *(int*) ((nint) s + 4) = (int) Module1.SystemCategory();
         return s;
       }
       *(int*) s = nPosixCode;
-      *(int*) ((nint) s + 4) = (int) Module1.dqp();
+      *(int*) ((nint) s + 4) = (int) Module1.GenericCategory();
       return s;
     }
 
@@ -813,16 +814,16 @@ namespace _365_TO_PST
     {
       // Sets the hex flag (2048) within the basefield mask (3584), so any other base flag is
       // cleared first.
-      Module1.dpv(_Iosbase, 2048, 3584);
+      Module1.Setf(_Iosbase, 2048, 3584);
       return _Iosbase;
     }
 
     internal static unsafe std.error_code* MakeSystemErrorCode(std.error_code* p, __std_win_error _Errno)
     {
-      // The Win32 code is tagged with the system category returned by dqq, keeping its numeric
-      // value.
+      // The Win32 code is tagged with the system category returned by SystemCategory, keeping its
+      // numeric value.
       *(int*) p = (int) _Errno;
-      *(int*) ((nint) p + 4) = (int) Module1.dqq();
+      *(int*) ((nint) p + 4) = (int) Module1.SystemCategory();
       return p;
     }
 
@@ -830,9 +831,9 @@ namespace _365_TO_PST
 
     internal static unsafe void RegisterExitHandlerC() => Module1._atexit_m(&Module1.czk);
 
-    internal static unsafe void VisualManagerDestructor(CVisualManager2013WithCaptionIcon* p) => Module1.dqw((CBCGPVisualManager2013*) p);
+    internal static unsafe void VisualManagerDestructor(CVisualManager2013WithCaptionIcon* p) => Module1.Destructor((CBCGPVisualManager2013*) p);
 
-    internal static unsafe CRuntimeClass* VisualManagerGetBaseClass() => Module1.dqu();
+    internal static unsafe CRuntimeClass* VisualManagerGetBaseClass() => Module1.CBCGPVisualManager2013Class();
 
     internal static void CheckAndWaitPtr(CCommonAsposeManager pCCommonAsposeManager)
     {
@@ -846,30 +847,31 @@ namespace _365_TO_PST
     {
       // Characters that are not allowed in Windows file and folder names are removed, so the
       // string can be used as a path component.
-      Module1.dmm(strData, '\r');
-      Module1.dmm(strData, '\t');
-      Module1.dmm(strData, '\n');
-      Module1.dmm(strData, '/');
-      Module1.dmm(strData, '*');
-      Module1.dmm(strData, '?');
-      Module1.dmm(strData, '<');
-      Module1.dmm(strData, '>');
-      Module1.dmm(strData, '|');
-      Module1.dmm(strData, ':');
-      Module1.dmm(strData, '\\');
-      Module1.dmm(strData, '"');
-      Module1.dmj(strData);
-      Module1.dmi(strData);
-      // Control characters 0 to 31 are removed last, including any left after dmj and dmi.
+      Module1.Remove(strData, '\r');
+      Module1.Remove(strData, '\t');
+      Module1.Remove(strData, '\n');
+      Module1.Remove(strData, '/');
+      Module1.Remove(strData, '*');
+      Module1.Remove(strData, '?');
+      Module1.Remove(strData, '<');
+      Module1.Remove(strData, '>');
+      Module1.Remove(strData, '|');
+      Module1.Remove(strData, ':');
+      Module1.Remove(strData, '\\');
+      Module1.Remove(strData, '"');
+      Module1.TrimRight(strData);
+      Module1.TrimLeft(strData);
+      // Control characters 0 to 31 are removed last, including any left after TrimRight and
+      // TrimLeft.
       for (byte ch = 0; ch < 32; ++ch)
-        Module1.dmm(strData, (char) ch);
+        Module1.Remove(strData, (char) ch);
     }
 
     internal static unsafe void DestroyStreamMember(std._Stream* p)
     {
       std._Stream* pMember = (std._Stream*) ((nint) p + 80);
-      Module1.dbg(pMember);
-      Module1.dqa((std._Stream_base*) pMember);
+      Module1.Destructor(pMember);
+      Module1.Destructor((std._Stream_base*) pMember);
     }
 
     internal static unsafe void AddBunchRecodrsIfItemCountLimitReached(
@@ -888,14 +890,14 @@ namespace _365_TO_PST
       if (strListMessagesRead.Count > 20)
       {
         Module1.AddBunchRecords(pCCommonAsposeManager, strFolderUrl, strListMessagesRead, true, strListMessagesReadEWS, strListMessagesUnreadEWS);
-        Module1.cfx(strListProcessed);
+        Module1.RemoveAll(strListProcessed);
         *ullTotalSize_strListMessagesRead = 0UL;
       }
       // The unread list is checked independently, so one call can flush both batches.
       if (strListMessagesUnread.Count <= 20)
         return;
       Module1.AddBunchRecords(pCCommonAsposeManager, strFolderUrl, strListMessagesUnread, false, strListMessagesReadEWS, strListMessagesUnreadEWS);
-      Module1.cfx(strListProcessed);
+      Module1.RemoveAll(strListProcessed);
       *ullTotalSize_strListMessagesUnread = 0UL;
     }
 

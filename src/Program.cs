@@ -14,9 +14,9 @@ namespace _365_TO_PST
 
     internal static unsafe void cxp() => Module1.AppDestroyMembers(Module1.theApp);
 
-    internal static unsafe void czi() => Module1.GenericErrorCategoryDestructor(Module1.dqp());
+    internal static unsafe void czi() => Module1.GenericErrorCategoryDestructor(Module1.GenericCategory());
 
-    internal static unsafe void czk() => Module1.SystemErrorCategoryDestructor(Module1.dqq());
+    internal static unsafe void czk() => Module1.SystemErrorCategoryDestructor(Module1.SystemCategory());
 
     internal static unsafe void dam() => Module1.TreeTidy(Module1.g_pStringMap);
 
@@ -61,12 +61,12 @@ namespace _365_TO_PST
     {
       // The corner button goes to the bottom-right corner of the client area, 100 by 20 at 10 px
       // from the right and 15 px from the bottom, as the welcome screen places its own button.
-      CWnd* pButton = Module1.dfi((CWnd*) p, IDC_CORNER_BUTTON);
+      CWnd* pButton = Module1.GetDlgItem((CWnd*) p, IDC_CORNER_BUTTON);
       if (pButton == null)
         return;
       int* rcClient = stackalloc int[4];
       Module1.GetClientRect((HWND__*) *(int*) ((nint) p + 32), (tagRECT*) rcClient);
-      Module1.dje(pButton, rcClient[2] - 110, rcClient[3] - 35, 100, 20, 1);
+      Module1.MoveWindow(pButton, rcClient[2] - 110, rcClient[3] - 35, 100, 20, 1);
     }
 
     internal static unsafe void csa(CDlgRecoveryProgress* p, CListCtrl* pList, int cx, int cy)

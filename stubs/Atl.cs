@@ -26,11 +26,10 @@ namespace _365_TO_PST
   {
     private static readonly nint s_pszEmpty = Marshal.StringToHGlobalUni("");
 
-    // CSimpleStringW::GetString
-    internal static unsafe char* dfx(ATL.CSimpleStringW* p) => *(int*) p != 0 ? (char*) *(int*) p : (char*) Module1.s_pszEmpty;
+    internal static unsafe char* GetString(ATL.CSimpleStringW* p) => *(int*) p != 0 ? (char*) *(int*) p : (char*) Module1.s_pszEmpty;
 
     // ~CStringW: the text block is freed and the string left empty.
-    internal static unsafe void dfy(ATL.CStringW* p)
+    internal static unsafe void Destructor(ATL.CStringW* p)
     {
       Module1.delete((void*) *(int*) p, 0U);
       *(int*) p = 0;
@@ -39,7 +38,7 @@ namespace _365_TO_PST
     // CStringW = string: the old text is freed and the new one copied into a block of its own.
     internal static unsafe void CStringWAssign(ATL.CStringW* p, string strValue)
     {
-      Module1.dfy(p);
+      Module1.Destructor(p);
       if (string.IsNullOrEmpty(strValue))
         return;
       char* pszText = (char*) Module1.@new((uint) (strValue.Length + 1) * 2U);
@@ -49,12 +48,12 @@ namespace _365_TO_PST
     }
 
     // CStringW::Compare, ordinal as wcscmp: below, at or above zero.
-    internal static unsafe int dfs(ATL.CStringW* p, char* psz) => Math.Sign(string.CompareOrdinal(new string(Module1.dfx((ATL.CSimpleStringW*) p)), new string(psz)));
+    internal static unsafe int Compare(ATL.CStringW* p, char* psz) => Math.Sign(string.CompareOrdinal(new string(Module1.GetString((ATL.CSimpleStringW*) p)), new string(psz)));
 
     // CStringW::Remove: every chRemove is taken out in place; the count is returned.
-    internal static unsafe int dmm(ATL.CStringW* p, char chRemove)
+    internal static unsafe int Remove(ATL.CStringW* p, char chRemove)
     {
-      char* pSource = Module1.dfx((ATL.CSimpleStringW*) p);
+      char* pSource = Module1.GetString((ATL.CSimpleStringW*) p);
       char* pTarget = pSource;
       for (; *pSource != '\0'; ++pSource)
       {
@@ -66,8 +65,8 @@ namespace _365_TO_PST
     }
 
     // CStringW::TrimRight and TrimLeft: white space off one end.
-    internal static unsafe void dmj(ATL.CStringW* p) => Module1.CStringWAssign(p, new string(Module1.dfx((ATL.CSimpleStringW*) p)).TrimEnd());
+    internal static unsafe void TrimRight(ATL.CStringW* p) => Module1.CStringWAssign(p, new string(Module1.GetString((ATL.CSimpleStringW*) p)).TrimEnd());
 
-    internal static unsafe void dmi(ATL.CStringW* p) => Module1.CStringWAssign(p, new string(Module1.dfx((ATL.CSimpleStringW*) p)).TrimStart());
+    internal static unsafe void TrimLeft(ATL.CStringW* p) => Module1.CStringWAssign(p, new string(Module1.GetString((ATL.CSimpleStringW*) p)).TrimStart());
   }
 }

@@ -103,14 +103,14 @@ namespace _365_TO_PST
     internal static unsafe void* @new(uint nSize) => Crt.Alloc(nSize);
 
     // The aligned path of operator new, for 4096 bytes and more; here the same region serves it.
-    internal static unsafe void* cck(uint nSize) => Crt.Alloc(nSize);
+    internal static unsafe void* AllocateAligned(uint nSize) => Crt.Alloc(nSize);
 
     internal static unsafe void delete(void* p, uint nSize) => Crt.Free(p);
 
-    // std::_Throw_bad_array_new_length: a count whose byte size does not fit.
-    internal static void ccs() => throw new OutOfMemoryException("bad array new length");
+    // A count whose byte size does not fit.
+    internal static void _Throw_bad_array_new_length() => throw new OutOfMemoryException("bad array new length");
 
-    internal static unsafe void dim(int pBlock) => Crt.Free((void*) pBlock);
+    internal static unsafe void delete(int pBlock) => Crt.Free((void*) pBlock);
 
     internal static unsafe int _atexit_m(delegate*<void> pfn)
     {

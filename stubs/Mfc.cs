@@ -164,32 +164,32 @@ namespace _365_TO_PST
 
     internal static unsafe AFX_MSGMAP* CWinAppGetThisMessageMap() => Module1.s_pCWinAppMessageMap;
 
-    internal static unsafe CRuntimeClass* dfp() => Module1.s_pCBCGPDialogClass;
+    internal static unsafe CRuntimeClass* CBCGPDialogClass() => Module1.s_pCBCGPDialogClass;
 
-    internal static unsafe CRuntimeClass* dpb() => Module1.s_pCWinAppClass;
+    internal static unsafe CRuntimeClass* CWinAppClass() => Module1.s_pCWinAppClass;
 
-    internal static unsafe CRuntimeClass* dqu() => Module1.s_pCBCGPVisualManager2013Class;
+    internal static unsafe CRuntimeClass* CBCGPVisualManager2013Class() => Module1.s_pCBCGPVisualManager2013Class;
 
     // CStringArray::RemoveAll: each string ended, then the block freed as CDWordArray's.
-    internal static unsafe void cfx(CStringArray* p)
+    internal static unsafe void RemoveAll(CStringArray* p)
     {
       int* pData = (int*) *(int*) ((nint) p + 4);
       for (int i = 0; i < *(int*) ((nint) p + 8); ++i)
-        Module1.dfy((ATL.CStringW*) (pData + i));
-      Module1.ciu((CDWordArray*) p);
+        Module1.Destructor((ATL.CStringW*) (pData + i));
+      Module1.RemoveAll((CDWordArray*) p);
     }
 
     // CDWordArray::RemoveAll: the data block freed, data, size and allocated size zeroed.
-    internal static unsafe void ciu(CDWordArray* p)
+    internal static unsafe void RemoveAll(CDWordArray* p)
     {
-      Module1.dim(*(int*) ((nint) p + 4));
+      Module1.delete(*(int*) ((nint) p + 4));
       *(int*) ((nint) p + 4) = 0;
       *(int*) ((nint) p + 8) = 0;
       *(int*) ((nint) p + 12) = 0;
     }
 
     // CArchive::Write: a write past the buffer's end fails with bufferFull (8) and writes nothing.
-    internal static unsafe void dlk(CArchive* ar, void* lpBuf, uint nMax)
+    internal static unsafe void Write(CArchive* ar, void* lpBuf, uint nMax)
     {
       int nCurrent = *(int*) ((nint) ar + 36);
       if (nMax > (uint) (*(int*) ((nint) ar + 40) - nCurrent))
@@ -199,7 +199,7 @@ namespace _365_TO_PST
     }
 
     // CArchive::Read: as many bytes as are left, up to nMax; the count read is returned.
-    internal static unsafe uint dll(CArchive* ar, void* lpBuf, uint nMax)
+    internal static unsafe uint Read(CArchive* ar, void* lpBuf, uint nMax)
     {
       int nCurrent = *(int*) ((nint) ar + 36);
       uint nRead = Math.Min(nMax, (uint) (*(int*) ((nint) ar + 40) - nCurrent));
@@ -214,7 +214,7 @@ namespace _365_TO_PST
 
     // CBCGPGridCtrl::SetRowHeight: both heights are the font's height and 4 px of margin, set
     // as print heights while printing.
-    internal static unsafe void dlv(CBCGPGridCtrl* p)
+    internal static unsafe void SetRowHeight(CBCGPGridCtrl* p)
     {
       int nOffset = *(int*) ((nint) p + 4028) == 0 ? 2712 : 4076;
       *(int*) ((nint) p + nOffset) = Module1.nFontHeight + 4;
@@ -222,12 +222,12 @@ namespace _365_TO_PST
     }
 
     // ~CBCGPGridItem: its value string.
-    internal static unsafe void dnv(CBCGPGridItem* p) => Module1.dfy((ATL.CStringW*) ((nint) p + 4));
+    internal static unsafe void Destructor(CBCGPGridItem* p) => Module1.Destructor((ATL.CStringW*) ((nint) p + 4));
 
     // ~CBCGPVisualManager2013: its block of cached images.
-    internal static unsafe void dqw(CBCGPVisualManager2013* p)
+    internal static unsafe void Destructor(CBCGPVisualManager2013* p)
     {
-      Module1.dim(*(int*) ((nint) p + 4));
+      Module1.delete(*(int*) ((nint) p + 4));
       *(int*) ((nint) p + 4) = 0;
     }
   }

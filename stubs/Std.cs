@@ -114,13 +114,13 @@ namespace _365_TO_PST
     private static readonly unsafe std._Generic_error_category* s_pGenericCategory = (std._Generic_error_category*) Module1.@new(8U);
     private static readonly unsafe std._System_error_category* s_pSystemCategory = (std._System_error_category*) Module1.@new(8U);
 
-    internal static unsafe std._Generic_error_category* dqp() => Module1.s_pGenericCategory;
+    internal static unsafe std._Generic_error_category* GenericCategory() => Module1.s_pGenericCategory;
 
-    internal static unsafe std._System_error_category* dqq() => Module1.s_pSystemCategory;
+    internal static unsafe std._System_error_category* SystemCategory() => Module1.s_pSystemCategory;
 
     // The errno value of a Win32 error code, 0 where it has none: the codes that the stand-ins
     // raise and the common ones.
-    internal static int drg(int nWin32Error)
+    internal static int WinErrorMap(int nWin32Error)
     {
       // File or path not found: ENOENT; access denied: EACCES; bad handle or parameter: EINVAL;
       // out of memory: ENOMEM; file exists: EEXIST.
@@ -135,10 +135,10 @@ namespace _365_TO_PST
       }
     }
 
-    internal static unsafe void __std_system_error_deallocate_message(int pMessage) => Module1.dim(pMessage);
+    internal static unsafe void __std_system_error_deallocate_message(int pMessage) => Module1.delete(pMessage);
 
     // ios_base::setf(flags, mask): the flags within mask are replaced; the old flags returned.
-    internal static unsafe int dpv(std.ios_base* p, int nFlags, int nMask)
+    internal static unsafe int Setf(std.ios_base* p, int nFlags, int nMask)
     {
       int nOld = *(int*) ((nint) p + 16);
       *(int*) ((nint) p + 16) = nOld & ~nMask | nFlags & nMask;
@@ -146,14 +146,14 @@ namespace _365_TO_PST
     }
 
     // ~basic_ios: it owns neither its stream buffer nor its tied stream, so it frees nothing.
-    internal static unsafe void dbg(std._Stream* p)
+    internal static unsafe void Destructor(std._Stream* p)
     {
     }
 
     // ~ios_base: the locale block at 36 is freed.
-    internal static unsafe void dqa(std._Stream_base* p)
+    internal static unsafe void Destructor(std._Stream_base* p)
     {
-      Module1.dim(*(int*) ((nint) p + 36));
+      Module1.delete(*(int*) ((nint) p + 36));
       *(int*) ((nint) p + 36) = 0;
     }
   }

@@ -21,8 +21,8 @@ namespace _365_TO_PST
 
     internal static void Sleep(uint dwMilliseconds) => Thread.Sleep((int) dwMilliseconds);
 
-    // AtlThrow: an exception whose HResult is hr, whatever its value.
-    internal static void cdp(int hr) => throw new COMException(null, hr);
+    // An exception whose HResult is hr, whatever its value.
+    internal static void AtlThrow(int hr) => throw new COMException(null, hr);
 
     // CreateEventW: an unnamed event; the attributes and the name are not used here.
     internal static unsafe int CreateEventW(void* lpEventAttributes, int bManualReset, int bInitialState, char* lpName)
@@ -32,7 +32,7 @@ namespace _365_TO_PST
     }
 
     // CloseHandle: 0, with ERROR_INVALID_HANDLE (6), for a handle that is not open.
-    internal static int coj(int hObject)
+    internal static int CloseHandle(int hObject)
     {
       if (!s_kernelObjects.TryGetValue(hObject, out IDisposable pObject))
       {

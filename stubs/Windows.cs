@@ -62,7 +62,7 @@ namespace _365_TO_PST
       Window window = Window.Table[hWnd];
       Window.Table.Remove(hWnd);
       if (window.bTemporary)
-        Module1.dim(window.pObject);
+        Module1.delete(window.pObject);
       else if (window.pObject != 0)
         *(int*) ((nint) window.pObject + 32) = 0;
     }
@@ -80,15 +80,14 @@ namespace _365_TO_PST
       *(int*) ((nint) rControl + 32) = child.hWnd;
     }
 
-    // CWnd::GetDlgItem
-    internal static unsafe CWnd* dfi(CWnd* p, int nID)
+    internal static unsafe CWnd* GetDlgItem(CWnd* p, int nID)
     {
       Window child = Module1.ChildOf(*(int*) ((nint) p + 32), nID);
-      return child == null ? null : Module1.dox(child.hWnd);
+      return child == null ? null : Module1.FromHandle(child.hWnd);
     }
 
     // CWnd::FromHandle: the attached object, else a temporary CWnd made for it.
-    internal static unsafe CWnd* dox(int hWnd)
+    internal static unsafe CWnd* FromHandle(int hWnd)
     {
       Window w = Module1.FindWindow(hWnd);
       if (w == null)
@@ -102,8 +101,7 @@ namespace _365_TO_PST
       return (CWnd*) w.pObject;
     }
 
-    // CWnd::MoveWindow
-    internal static unsafe void dje(CWnd* p, int x, int y, int nWidth, int nHeight, int bRepaint)
+    internal static unsafe void MoveWindow(CWnd* p, int x, int y, int nWidth, int nHeight, int bRepaint)
     {
       Window w = Module1.WindowOf(p);
       w.x = x;
@@ -177,18 +175,17 @@ namespace _365_TO_PST
     // and the framework's base handlers end here.
     private static int DefWindowProc(Window w, uint Msg, uint wParam, int lParam) => w.pfnWndProc == null ? 0 : w.pfnWndProc(Msg, wParam, lParam);
 
-    // CBCGPDialog::OnSize
-    internal static unsafe void dmc(CBCGPDialog* p, uint nType, int cx, int cy) => Module1.DefWindowProc(Module1.WindowOf(p), 5U, nType, cx & 65535 | cy << 16);
+    internal static unsafe void OnSize(CBCGPDialog* p, uint nType, int cx, int cy) => Module1.DefWindowProc(Module1.WindowOf(p), 5U, nType, cx & 65535 | cy << 16);
 
     // CWnd::OnNcLButtonDown, with WM_NCLBUTTONDOWN (161)
-    internal static unsafe void dmw(CBCGPDialog* p, uint nHitTest, int lParam) => Module1.DefWindowProc(Module1.WindowOf(p), 161U, nHitTest, lParam);
+    internal static unsafe void OnNcLButtonDown(CBCGPDialog* p, uint nHitTest, int lParam) => Module1.DefWindowProc(Module1.WindowOf(p), 161U, nHitTest, lParam);
 
     // The scroll-bar wrapper's base window procedure
-    internal static unsafe int doe(CBCGPInternalScrollBarWrapper* p, uint message, uint wParam, int lParam) => Module1.DefWindowProc(Module1.WindowOf(p), message, wParam, lParam);
+    internal static unsafe int WindowProc(CBCGPInternalScrollBarWrapper* p, uint message, uint wParam, int lParam) => Module1.DefWindowProc(Module1.WindowOf(p), message, wParam, lParam);
 
     // CBCGPDialog::PreTranslateMessage: as IsDialogMessage, a Return or Escape key-down ends the
     // dialog with IDOK or IDCANCEL and is taken; all else goes on to its window.
-    internal static unsafe int dmp(CBCGPDialog* p, tagMSG* pMsg)
+    internal static unsafe int PreTranslateMessage(CBCGPDialog* p, tagMSG* pMsg)
     {
       int nKey = *(int*) ((nint) pMsg + 8);
       if (*(int*) ((nint) pMsg + 4) != 256 || nKey != 13 && nKey != 27)
@@ -198,14 +195,14 @@ namespace _365_TO_PST
     }
 
     // CDialog::OnOK and OnCancel: EndDialog with IDOK and IDCANCEL.
-    internal static unsafe void djn(CDialog* p) => Module1.WindowOf(p).nModalResult = 1;
+    internal static unsafe void OnOK(CDialog* p) => Module1.WindowOf(p).nModalResult = 1;
 
-    internal static unsafe void dlo(CDialog* p) => Module1.WindowOf(p).nModalResult = 2;
+    internal static unsafe void OnCancel(CDialog* p) => Module1.WindowOf(p).nModalResult = 2;
 
     // ~CBCGPListCtrl and ~CBCGPGridCtrl: as ~CWnd, a window still attached is destroyed.
-    internal static unsafe void dmq(CBCGPListCtrl* p) => Module1.DestroyAttachedWindow((CWnd*) p);
+    internal static unsafe void Destructor(CBCGPListCtrl* p) => Module1.DestroyAttachedWindow((CWnd*) p);
 
-    internal static unsafe void dlb(CBCGPGridCtrl* p) => Module1.DestroyAttachedWindow((CWnd*) p);
+    internal static unsafe void Destructor(CBCGPGridCtrl* p) => Module1.DestroyAttachedWindow((CWnd*) p);
 
     private static unsafe void DestroyAttachedWindow(CWnd* p)
     {

@@ -68,9 +68,9 @@ public unsafe class DialogTests
     var p = (CDlgPstTo365Migration*) Native.Dialog(4584, Module1.IDD_PST_TO_365_MIGRATION, null, out _);
     uint[] received = null;
     Native.WindowAt(p).pfnWndProc = (nMessage, wParam, lParam) => { received = new[] { nMessage, wParam, (uint) lParam }; return 0; };
-    Module1.dje((CWnd*) p, 0, 0, 600, 400, 1);
+    Module1.MoveWindow((CWnd*) p, 0, 0, 600, 400, 1);
     Module1.InitMigrationDlgCornerButton(p);
-    Assert.Equal(new[] { 490, 365, 100, 20 }, Native.Rect(Native.WindowAt(Module1.dfi((CWnd*) p, Module1.IDC_CORNER_BUTTON))));
+    Assert.Equal(new[] { 490, 365, 100, 20 }, Native.Rect(Native.WindowAt(Module1.GetDlgItem((CWnd*) p, Module1.IDC_CORNER_BUTTON))));
     Module1.OnNcLButtonDownMigrationDlg(p, 20U, 0x00200010);
     Assert.Equal(new[] { 161U, 20U, 0x00200010U }, received);
   }
@@ -80,7 +80,7 @@ public unsafe class DialogTests
   {
     var pSpin = (CSpinButtonCtrl*) Native.New(36);
     Native.SetInt(pSpin, 32, Module1.CreateWindowW(0, 0, null));
-    CWnd* pFirst = Module1.dox(Module1.CreateWindowW(0, 0, null)), pSecond = Module1.dox(Module1.CreateWindowW(0, 0, null));
+    CWnd* pFirst = Module1.FromHandle(Module1.CreateWindowW(0, 0, null)), pSecond = Module1.FromHandle(Module1.CreateWindowW(0, 0, null));
     Assert.True(Module1.SpinSetBuddy(pSpin, pFirst) == null);
     Assert.True(Module1.SpinSetBuddy(pSpin, pSecond) == pFirst);
     Assert.True(Module1.SpinSetBuddy(pSpin, null) == pSecond);

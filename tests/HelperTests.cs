@@ -10,7 +10,7 @@ public unsafe class HelperTests
   {
     ATL.CStringW* pName = Native.Text(Native.New(4), " \t a<b>:c/d*e?f|g\"h\\i\r\n\u0001 ");
     Module1.FormatedStringForFolderAndFileName(pName);
-    Assert.Equal("abcdefghi", new string(Module1.dfx((ATL.CSimpleStringW*) pName)));
+    Assert.Equal("abcdefghi", new string(Module1.GetString((ATL.CSimpleStringW*) pName)));
   }
 
   [Fact]
@@ -76,11 +76,11 @@ public unsafe class HelperTests
     long* pCode = stackalloc long[1];
     long Code(int nValue, void* pCategory) => (uint) nValue | (long) (int) pCategory << 32;
     Module1.MakeGenericErrorCode((std.error_code*) pCode, (std.errc) 13);
-    Assert.Equal(Code(13, Module1.dqp()), *pCode);
-    Module1.SystemCategoryDefaultCondition(Module1.dqq(), (std.error_condition*) pCode, 5);
-    Assert.Equal(Code(13, Module1.dqp()), *pCode);
-    Module1.SystemCategoryDefaultCondition(Module1.dqq(), (std.error_condition*) pCode, 12345);
-    Assert.Equal(Code(12345, Module1.dqq()), *pCode);
+    Assert.Equal(Code(13, Module1.GenericCategory()), *pCode);
+    Module1.SystemCategoryDefaultCondition(Module1.SystemCategory(), (std.error_condition*) pCode, 5);
+    Assert.Equal(Code(13, Module1.GenericCategory()), *pCode);
+    Module1.SystemCategoryDefaultCondition(Module1.SystemCategory(), (std.error_condition*) pCode, 12345);
+    Assert.Equal(Code(12345, Module1.SystemCategory()), *pCode);
     byte* pMessage = Native.New(4);
     Native.SetInt(pMessage, 0, (int) Native.New(32));
     Module1.FreeSystemErrorMessage((std._System_error_message*) pMessage);
