@@ -12,7 +12,7 @@ namespace _365_TO_PST
   {
     internal static unsafe void OnNcLButtonDownMigrationDlg(CDlgPstTo365Migration* p, uint nID, int lParam) => Module1.OnNcLButtonDown((CBCGPDialog*) p, nID, lParam);
 
-    internal static unsafe void InitMigrationDlgCornerButton(CDlgPstTo365Migration* p) => Module1.cnt(p);
+    internal static unsafe void InitMigrationDlgCornerButton(CDlgPstTo365Migration* p) => Module1.PlaceCornerButton(p);
 
     internal static unsafe void SaveCredentialsToXml(
       CDlgPstTo365Migration* p,
@@ -38,7 +38,7 @@ namespace _365_TO_PST
       xmlCredentials.Save(strFilePath);
     }
 
-    internal static unsafe void DestroyListPair(std._Compressed_pair* p) => Module1.cpg((std._List_val*) p, (std._Default_allocator_wrapper*) p);
+    internal static unsafe void DestroyListPair(std._Compressed_pair* p) => Module1.EraseListHead((std._List_val*) p, (std._Default_allocator_wrapper*) p);
 
     internal static unsafe void InitListHead(std._Compressed_pair* p) => *(int*) p = (int) Module1.BuyListHeadNode((std._Default_allocator_wrapper*) p);
 
@@ -279,7 +279,7 @@ namespace _365_TO_PST
       Module1.DDX_Control(pDX, 1002, (CWnd*) ((nint) p + 7880));
     }
 
-    internal static unsafe AFX_MSGMAP* WelcomeScreenGetMessageMap(CDlgPstTo365WelcomeScreen* p) => Module1.cqs();
+    internal static unsafe AFX_MSGMAP* WelcomeScreenGetMessageMap(CDlgPstTo365WelcomeScreen* p) => Module1.WelcomeScreenMessageMap();
 
     internal static unsafe int WelcomeScreenPreTranslateMessage(CDlgPstTo365WelcomeScreen* p, tagMSG* pMsg)
     {
@@ -388,7 +388,7 @@ namespace _365_TO_PST
       Module1.DDX_Control(pDX, 1061, (CWnd*) ((nint) p + 15336));
     }
 
-    internal static unsafe AFX_MSGMAP* RecoveryProgressGetMessageMap(CDlgRecoveryProgress* p) => Module1.crn();
+    internal static unsafe AFX_MSGMAP* RecoveryProgressGetMessageMap(CDlgRecoveryProgress* p) => Module1.RecoveryProgressMessageMap();
 
     internal static unsafe void ListItemUpdationInfoDestructor(ListItemUpdationInfo* p) => Module1.Destructor((ATL.CStringW*) ((nint) p + 8));
 
@@ -408,7 +408,7 @@ namespace _365_TO_PST
 
     internal static unsafe void RecoveryProgressSetupListControl(CDlgRecoveryProgress* p)
     {
-      Module1.csa(p, (CListCtrl*) ((nint) p + 4584), 1, 44);
+      Module1.SetListRowHeight(p, (CListCtrl*) ((nint) p + 4584), 1, 44);
     }
 
     internal static unsafe int ScrollBarWrapperWindowProc(
@@ -447,7 +447,7 @@ namespace _365_TO_PST
       Module1.DDX_Control(pDX, 1041, (CWnd*) ((nint) p + 8000));
     }
 
-    internal static unsafe AFX_MSGMAP* SaveAsGetMessageMap(CDlgSaveAs* p) => Module1.csm();
+    internal static unsafe AFX_MSGMAP* SaveAsGetMessageMap(CDlgSaveAs* p) => Module1.SaveAsMessageMap();
 
     internal static unsafe CWnd* SpinSetBuddy(
       CSpinButtonCtrl* p,
@@ -463,7 +463,7 @@ namespace _365_TO_PST
 
     internal static unsafe void ShowGroupOptionsDoDataExchange(CDlgShowGroupOptions* p, CDataExchange* pDX) => Module1.DDX_Control(pDX, 1052, (CWnd*) ((nint) p + 4584));
 
-    internal static unsafe AFX_MSGMAP* ShowGroupOptionsGetMessageMap(CDlgShowGroupOptions* p) => Module1.cth();
+    internal static unsafe AFX_MSGMAP* ShowGroupOptionsGetMessageMap(CDlgShowGroupOptions* p) => Module1.ShowGroupOptionsMessageMap();
 
     internal static unsafe void AppDestroyMembers(CKernelForPstPasswordApp* p)
     {
@@ -501,7 +501,7 @@ namespace _365_TO_PST
       Module1.DDX_Control(pDX, 1053, (CWnd*) ((nint) p + 10888));
     }
 
-    internal static unsafe AFX_MSGMAP* SourceTargetMappingGetMessageMap(CDlgSourceTargetMapping* p) => Module1.cty();
+    internal static unsafe AFX_MSGMAP* SourceTargetMappingGetMessageMap(CDlgSourceTargetMapping* p) => Module1.SourceTargetMappingMessageMap();
 
     internal static unsafe void GridItemComboDestructor(CBCGPGridItemExCombo1* p) => Module1.Destructor((CBCGPGridItem*) p);
 
@@ -511,9 +511,9 @@ namespace _365_TO_PST
 
     internal static unsafe CRuntimeClass* AppGetBaseClass() => Module1.CWinAppClass();
 
-    internal static unsafe AFX_MSGMAP* AppGetMessageMap(CKernelForPstPasswordApp* p) => Module1.cus();
+    internal static unsafe AFX_MSGMAP* AppGetMessageMap(CKernelForPstPasswordApp* p) => Module1.AppMessageMap();
 
-    internal static unsafe void TreeTidy(std._Tree* p) => Module1.cvq((std._Tree_scary_val*) p, (std._Tree_alloc*) p);
+    internal static unsafe void TreeTidy(std._Tree* p) => Module1.EraseTreeHead((std._Tree_scary_val*) p, (std._Tree_alloc*) p);
 
     internal static unsafe void TreeValueRelease(std._Tree_value* p) => Module1.Destructor((ATL.CStringW*) p);
 
@@ -647,7 +647,7 @@ namespace _365_TO_PST
       Module1.DDX_Control(pDX, 1046, (CWnd*) ((nint) p + 15784));
     }
 
-    internal static unsafe AFX_MSGMAP* NewRegistrationGetMessageMap(CNewRegistrationOnline* p) => Module1.cxc();
+    internal static unsafe AFX_MSGMAP* NewRegistrationGetMessageMap(CNewRegistrationOnline* p) => Module1.NewRegistrationMessageMap();
 
     internal static unsafe int NewRegistrationPreTranslateMessage(CNewRegistrationOnline* p, tagMSG* pMsg)
     {
@@ -720,7 +720,7 @@ namespace _365_TO_PST
       Module1.AtlThrow((int) hResult);
     }
 
-    internal static unsafe void RegisterExitHandlerA() => Module1._atexit_m(&Module1.cxp);
+    internal static unsafe void RegisterExitHandlerA() => Module1._atexit_m(&Module1.DestroyApp);
 
     /// <summary>
     /// Digits are written backwards, ending just before _RNext, and the new start is returned. The
@@ -827,9 +827,9 @@ namespace _365_TO_PST
       return p;
     }
 
-    internal static unsafe void RegisterExitHandlerB() => Module1._atexit_m(&Module1.czi);
+    internal static unsafe void RegisterExitHandlerB() => Module1._atexit_m(&Module1.DestroyGenericCategory);
 
-    internal static unsafe void RegisterExitHandlerC() => Module1._atexit_m(&Module1.czk);
+    internal static unsafe void RegisterExitHandlerC() => Module1._atexit_m(&Module1.DestroySystemCategory);
 
     internal static unsafe void VisualManagerDestructor(CVisualManager2013WithCaptionIcon* p) => Module1.Destructor((CBCGPVisualManager2013*) p);
 
@@ -924,6 +924,6 @@ namespace _365_TO_PST
       }
     }
 
-    internal static unsafe void RegisterExitHandlerD() => Module1._atexit_m(&Module1.dam);
+    internal static unsafe void RegisterExitHandlerD() => Module1._atexit_m(&Module1.DestroyStringMap);
   }
 }

@@ -12,13 +12,13 @@ namespace _365_TO_PST
     internal static readonly unsafe CKernelForPstPasswordApp* theApp = (CKernelForPstPasswordApp*) Module1.@new(1140U);
     internal static readonly unsafe std._Tree* g_pStringMap = Module1.TreeConstruct((std._Tree*) Module1.@new(8U));
 
-    internal static unsafe void cxp() => Module1.AppDestroyMembers(Module1.theApp);
+    internal static unsafe void DestroyApp() => Module1.AppDestroyMembers(Module1.theApp);
 
-    internal static unsafe void czi() => Module1.GenericErrorCategoryDestructor(Module1.GenericCategory());
+    internal static unsafe void DestroyGenericCategory() => Module1.GenericErrorCategoryDestructor(Module1.GenericCategory());
 
-    internal static unsafe void czk() => Module1.SystemErrorCategoryDestructor(Module1.SystemCategory());
+    internal static unsafe void DestroySystemCategory() => Module1.SystemErrorCategoryDestructor(Module1.SystemCategory());
 
-    internal static unsafe void dam() => Module1.TreeTidy(Module1.g_pStringMap);
+    internal static unsafe void DestroyStringMap() => Module1.TreeTidy(Module1.g_pStringMap);
 
     // The dialog templates, in their plainest form: the ids of the controls that each dialog's
     // DoDataExchange binds.
@@ -43,21 +43,21 @@ namespace _365_TO_PST
     private static readonly unsafe AFX_MSGMAP* s_pNewRegistrationMessageMap = Module1.AfxMessageMap(&Module1.CBCGPDialogGetThisMessageMap);
     private static readonly unsafe AFX_MSGMAP* s_pAppMessageMap = Module1.AfxMessageMap(&Module1.CWinAppGetThisMessageMap);
 
-    internal static unsafe AFX_MSGMAP* cqs() => Module1.s_pWelcomeScreenMessageMap;
+    internal static unsafe AFX_MSGMAP* WelcomeScreenMessageMap() => Module1.s_pWelcomeScreenMessageMap;
 
-    internal static unsafe AFX_MSGMAP* crn() => Module1.s_pRecoveryProgressMessageMap;
+    internal static unsafe AFX_MSGMAP* RecoveryProgressMessageMap() => Module1.s_pRecoveryProgressMessageMap;
 
-    internal static unsafe AFX_MSGMAP* csm() => Module1.s_pSaveAsMessageMap;
+    internal static unsafe AFX_MSGMAP* SaveAsMessageMap() => Module1.s_pSaveAsMessageMap;
 
-    internal static unsafe AFX_MSGMAP* cth() => Module1.s_pShowGroupOptionsMessageMap;
+    internal static unsafe AFX_MSGMAP* ShowGroupOptionsMessageMap() => Module1.s_pShowGroupOptionsMessageMap;
 
-    internal static unsafe AFX_MSGMAP* cty() => Module1.s_pSourceTargetMappingMessageMap;
+    internal static unsafe AFX_MSGMAP* SourceTargetMappingMessageMap() => Module1.s_pSourceTargetMappingMessageMap;
 
-    internal static unsafe AFX_MSGMAP* cxc() => Module1.s_pNewRegistrationMessageMap;
+    internal static unsafe AFX_MSGMAP* NewRegistrationMessageMap() => Module1.s_pNewRegistrationMessageMap;
 
-    internal static unsafe AFX_MSGMAP* cus() => Module1.s_pAppMessageMap;
+    internal static unsafe AFX_MSGMAP* AppMessageMap() => Module1.s_pAppMessageMap;
 
-    internal static unsafe void cnt(CDlgPstTo365Migration* p)
+    internal static unsafe void PlaceCornerButton(CDlgPstTo365Migration* p)
     {
       // The corner button goes to the bottom-right corner of the client area, 100 by 20 at 10 px
       // from the right and 15 px from the bottom, as the welcome screen places its own button.
@@ -69,7 +69,7 @@ namespace _365_TO_PST
       Module1.MoveWindow(pButton, rcClient[2] - 110, rcClient[3] - 35, 100, 20, 1);
     }
 
-    internal static unsafe void csa(CDlgRecoveryProgress* p, CListCtrl* pList, int cx, int cy)
+    internal static unsafe void SetListRowHeight(CDlgRecoveryProgress* p, CListCtrl* pList, int cx, int cy)
     {
       // A list control's rows are as tall as its small images, so an image list of cx by cy,
       // never drawn, makes each row cy pixels tall. 4099 is LVM_SETIMAGELIST, 1 LVSIL_SMALL.
@@ -77,7 +77,7 @@ namespace _365_TO_PST
       Module1.SendMessageW((HWND__*) *(int*) ((nint) pList + 32), 4099U, 1U, hImageList);
     }
 
-    internal static unsafe void cpg(std._List_val* p, std._Default_allocator_wrapper* _Al)
+    internal static unsafe void EraseListHead(std._List_val* p, std._Default_allocator_wrapper* _Al)
     {
       // Every node is erased from the root (the head's link at 4). The head holds no key, so it
       // is freed without FreeListNode, and its slot is cleared.
@@ -87,9 +87,9 @@ namespace _365_TO_PST
       *(int*) p = 0;
     }
 
-    internal static unsafe void cvq(std._Tree_scary_val* p, std._Tree_alloc* _Al)
+    internal static unsafe void EraseTreeHead(std._Tree_scary_val* p, std._Tree_alloc* _Al)
     {
-      // The same tidy as cpg, for the tree.
+      // The same tidy as EraseListHead, for the tree.
       std._Tree_node* pHead = (std._Tree_node*) *(int*) p;
       Module1.EraseTree(p, _Al, (std._Tree_node*) *(int*) ((nint) pHead + 4));
       Module1.delete(pHead, 24U);

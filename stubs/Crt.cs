@@ -1,6 +1,6 @@
 // Stand-in for the C++ runtime: operator new and delete, and the exit list (_atexit_m, _cexit).
 // The program keeps pointers in 4-byte slots of a 32-bit layout, so every block comes from one
-// region mapped below 2 GB; live blocks are tracked, so a test can see what a job freed.
+// region mapped below 2 GB; live blocks are tracked, so a test can see what the code freed.
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
