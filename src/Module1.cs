@@ -159,9 +159,9 @@ namespace _365_TO_PST
     }
 
     internal static unsafe void delete(
-      void* A_0,
-      void* A_1,
-      d.__clr_placement_new_t A_2)
+      void* p,
+      void* pPlace,
+      d.__clr_placement_new_t tag)
     {
     }
 
@@ -701,9 +701,9 @@ namespace _365_TO_PST
     }
 
     internal static unsafe void delete(
-      void* A_0,
-      void* A_1,
-      c.__clr_placement_new_t A_2)
+      void* p,
+      void* pPlace,
+      c.__clr_placement_new_t tag)
     {
     }
 

@@ -8,7 +8,7 @@ public unsafe class DialogTests
   {
     var p = (CDlgPstTo365WelcomeScreen*) Native.Dialog(11040, Module1.IDD_WELCOME_SCREEN, Module1.WelcomeScreenGetMessageMap(null), out CDataExchange* pDX);
     Module1.WelcomeScreenDoDataExchange(p, pDX);
-    Assert.Equal(new[] { 1038, 1001, 1002 }, Native.Ids(p, 4584, 4728, 7880));
+    Assert.Equal(Module1.IDD_WELCOME_SCREEN, Native.Ids(p, 4584, 4728, 7880));
     // A Return key-down is swallowed; a click with wParam 13 goes to the base.
     Assert.Equal(1, Module1.WelcomeScreenPreTranslateMessage(p, Native.Msg(256, 13)));
     Assert.Equal(0, Module1.WelcomeScreenPreTranslateMessage(p, Native.Msg(513, 13)));
