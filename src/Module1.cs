@@ -305,7 +305,7 @@ namespace _365_TO_PST
     {
       Module1.OnSize((CBCGPDialog*) p, nType, cx, cy);
       CWnd* pButton = Module1.GetDlgItem((CWnd*) p, 1001);
-      // When the flag at 11036 is set, only button 1001 is placed, 70 px wide at 10 px from the
+      // When the flag at 11036 is set, only button 1001 is placed, 60 px wide at 10 px from the
       // right and 20 px tall, 20 px above the bottom. Example: for cx=500 and cy=400 it is placed
       // at (430,360) with size 60x20.
       if (*(byte*) ((nint) p + 11036) != 0)
